@@ -1,0 +1,5 @@
+public enum el_tupe {
+	block,
+	medweapon,
+	specweapon
+}
