@@ -211,7 +211,7 @@ public static class Scene
         Tupe(point, el_tupe.block);
         Add<water_object>(point).objs_num = 1;
 
-        GameObject g = Part("gun", 11);
+        GameObject g = Part("cannon", 11);
         g.tag = "fire_weapon";
         Tupe(g, el_tupe.block);
         Add<AudioSource>(g);

@@ -200,6 +200,8 @@ namespace UnityEngine
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
+            for (Transform a = p; a != null; a = a._parent)
+                if (a == this) { Debug.LogError("Setting the parent of " + name + " would make a cycle"); return; }
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             if (_parent != null) _parent.children.Remove(this);

@@ -58,6 +58,7 @@ namespace UnityEngine
             frame++;
             Time.time += Time.fixedDeltaTime;
             Time.deltaTime = Time.fixedDeltaTime;
+            Gizmos.lines.Clear();
             List<MonoBehaviour> live = Live();
             foreach (MonoBehaviour b in live)
                 if (!b.started && Alive(b)) { b.started = true; Call(b, "Start", null); }
@@ -67,7 +68,6 @@ namespace UnityEngine
             foreach (Animation a in Physics.Live<Animation>()) a.Advance(Time.deltaTime);
             foreach (Coroutine c in coroutines.ToArray())
                 if (!c.done && !c.end_of_frame && c.wake_frame <= frame && c.wake_time <= Time.time + 1e-4f) Step(c);
-            Gizmos.lines.Clear();
             if (Application.isEditor)
                 foreach (MonoBehaviour b in Live()) if (Alive(b)) Call(b, "OnDrawGizmos", null);
             foreach (Coroutine c in coroutines.ToArray())
