@@ -145,9 +145,10 @@ public static class Runner
                 else
                 {
                     Vector2 c = new Vector2(Screen.width / 2, Screen.height / 2);
-                    for (int k = 0; k <= Math.Abs(n) * 10; k++)
+                    int frames = (int)Math.Abs(n) * 10;
+                    for (int k = 0; k <= frames; k++)
                     {
-                        Vector2 s = new Vector2(50 + Math.Sign(n) * k * 2, 0);
+                        Vector2 s = new Vector2(20 + 2 * (n > 0 ? k : frames - k), 0);
                         TouchPhase ph = k == 0 ? TouchPhase.Began : TouchPhase.Moved;
                         Touches(Finger(0, c - s, Vector2.zero, ph), Finger(1, c + s, Vector2.zero, ph));
                     }

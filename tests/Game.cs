@@ -27,6 +27,7 @@ public sealed class Game : IDisposable
     public T Get<T>(string path) { return this[path].GetComponent<T>(); }
     public constructor cons { get { return Get<constructor>("orbit_cam/camera"); } }
     public string state { get { return Field<string>(cons, "state"); } }
+    public GameObject preview { get { return Field<GameObject>(cons, "temp_obj"); } }
     public bool Logged(string line) { return log.Contains(line); }
 
     public static T Field<T>(object o, string name)
