@@ -245,6 +245,7 @@ public static class Scene
         Tupe(blade, el_tupe.medweapon);
         Add<blooder>(blade).tex = new Texture[] { new Texture2D(1, 1) { name = "blood1" }, new Texture2D(1, 1) { name = "blood2" } };
         PartJoints(blade.transform);
+        foreach (GameObject p in parts) Host.MakePrefab(p);
     }
 
     static GameObject Enemy(string name, bool archer)
