@@ -209,7 +209,7 @@ public static class Scene
 
         GameObject point = Part("float_point", 10);
         Tupe(point, el_tupe.block);
-        Add<water_object>(point).objs_num = 1;
+        Add<water_object>(Obj("point", point.transform, new Vector3(0, 0, 1))).objs_num = 1;
 
         GameObject g = Part("cannon", 11);
         g.tag = "fire_weapon";
