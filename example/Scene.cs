@@ -244,7 +244,6 @@ public static class Scene
         GameObject blade = Part("blade", 15);
         Tupe(blade, el_tupe.medweapon);
         Add<blooder>(blade).tex = new Texture[] { new Texture2D(1, 1) { name = "blood1" }, new Texture2D(1, 1) { name = "blood2" } };
-        PartJoints(blade.transform);
         foreach (GameObject p in parts) Host.MakePrefab(p);
     }
 

@@ -143,6 +143,7 @@ namespace UnityEngine
         public void SendMessage(string method, object value, SendMessageOptions options) { gameObject.SendMessage(method, value, options); }
         public void SendMessage(string method, SendMessageOptions options) { gameObject.SendMessage(method, null, options); }
         public void SendMessage(string method, object value) { gameObject.SendMessage(method, value); }
+        public void SendMessage(string method) { gameObject.SendMessage(method); }
         public void BroadcastMessage(string method, SendMessageOptions options) { gameObject.BroadcastMessage(method, null, options); }
         public void BroadcastMessage(string method, object value, SendMessageOptions options) { gameObject.BroadcastMessage(method, value, options); }
 

@@ -135,7 +135,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        List<Vector3> points = new List<Vector3>();
+        List<Vector3> points = new List<Vector3> { Vector3.zero, Vector3.zero };
         public int positionCount { get { return points.Count; } }
         public void SetVertexCount(int count)
         {
