@@ -260,7 +260,7 @@ public static class Scene
         Goblin gb = Add<Goblin>(go);
         gb.attak_dist = 60;
         gb.luchnik = archer;
-        gb.luchnik_attak_dist = 12;
+        gb.luchnik_attak_dist = 8;
         gb.strela = prefabs["strela"];
         gb.blood_fontain = prefabs["blood_fontain"];
         gb.goblin_parts = prefabs["goblin_parts"];

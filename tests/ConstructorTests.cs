@@ -128,6 +128,23 @@ public class ConstructorTests
     }
 
     [Fact]
+    public void Ground_in_the_cameras_way_pitches_it_up()
+    {
+        using (var g = new Game())
+        {
+            orbit_camera oc = g.Get<orbit_camera>("orbit_cam");
+            GameObject ground = new GameObject("ground");
+            ground.AddComponent<Collider>();
+            ground.transform.position = new Vector3(0, -6, 0);
+            ground.transform.localScale = new Vector3(100, 1, 100);
+            g.Do("drag 0 12");
+            float pitch = oc.angle.x;
+            g.Do("drag 0 5", "wait 0.1");
+            Assert.True(oc.angle.x < pitch + 15);
+        }
+    }
+
+    [Fact]
     public void Orbit_camera_waits_while_paused_or_while_the_gui_is_pressed()
     {
         using (var g = new Game())

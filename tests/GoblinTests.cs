@@ -161,6 +161,8 @@ public class GoblinTests
             Goblin halved = Place(g, 0, new Vector3(-3.2f, -0.5f, root.position.z));
             g.Do("wait 0.3");
             Assert.True(halved == null && Has("goblin_halfs"));
+            // Its blood reaches the blade next to it.
+            Assert.NotNull(g.Get<Renderer>("root/blade").material.mainTexture);
         }
     }
 
