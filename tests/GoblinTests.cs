@@ -158,7 +158,7 @@ public class GoblinTests
             Assert.True(Has("blood_fontain"));
             // The blade, moving at 5 without spin, halves a goblin.
             root.velocity = new Vector3(-5, 0, 0);
-            Goblin halved = Place(g, 0, new Vector3(-3.2f, -0.5f, root.position.z));
+            Goblin halved = Place(g, 0, new Vector3(-3.2f, -0.5f, root.transform.position.z));
             g.Do("wait 0.3");
             Assert.True(halved == null && Has("goblin_halfs"));
             // Its blood reaches the blade next to it.

@@ -26,12 +26,9 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static void Destroy(Object o) { if (!Dead(o)) Host.pending_destroy.Add(o); }
-        public static void Destroy(Object o, float t) { Destroy(o); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Host.Clone(original, null, null); }
-        public static Object Instantiate(Object original) { return Host.Clone(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Host.Clone(original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Host.Clone(original, position, rotation); }
     }
 
     public class GameObject : Object
@@ -42,7 +39,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; internal set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
@@ -77,7 +73,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public T GetComponent<T>() { return transform.GetComponent<T>(); }
-        public Component GetComponent(Type t) { return transform.GetComponent(t); }
         public T[] GetComponents<T>() { return transform.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
@@ -91,10 +86,6 @@ namespace UnityEngine
         {
             return Host.objects.Where(o => o.tag == tag && o.activeInHierarchy).ToArray();
         }
-        public static GameObject Find(string name)
-        {
-            return Host.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
-        }
 
         public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
@@ -105,7 +96,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + method + " has no receiver!");
         }
         public void BroadcastMessage(string method, SendMessageOptions options) { BroadcastMessage(method, null, options); }
-        public void BroadcastMessage(string method, object value) { BroadcastMessage(method, value, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string method, object value, SendMessageOptions options)
         {
             // Receivers are gathered first: they may re-parent objects.
@@ -123,7 +113,6 @@ namespace UnityEngine
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         public T GetComponent<T>() { return gameObject.components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
-        public Component GetComponent(Type t) { return gameObject.components.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c)); }
         public T[] GetComponents<T>() { return gameObject.components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -186,7 +175,6 @@ namespace UnityEngine
             MethodInfo m = Host.FindMethod(GetType(), method, 0);
             return m == null ? null : Host.Start(this, (IEnumerator)m.Invoke(this, null));
         }
-        public void StopAllCoroutines() { foreach (Coroutine c in Host.coroutines) if (c.owner == this) c.done = true; }
     }
 
     public class Transform : Component, IEnumerable
@@ -268,7 +256,6 @@ namespace UnityEngine
             else rotation = Quaternion.Euler(x, y, z) * rotation;
         }
         public void LookAt(Vector3 point) { rotation = Quaternion.LookRotation(point - position); }
-        public void LookAt(Transform t) { LookAt(t.position); }
     }
 
     public class RectTransform : Transform { }

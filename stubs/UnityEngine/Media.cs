@@ -49,7 +49,6 @@ namespace UnityEngine
             play_end = Time.time + clip.length;
             last_played = clip;
         }
-        public void Stop() { play_end = shot_end = -1; }
         public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
         public void PlayOneShot(AudioClip c, float volumeScale)
         {

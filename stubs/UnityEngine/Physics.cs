@@ -13,7 +13,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
-        public bool enabled = true;
 
         // A world box from the object's transform, sized by its mesh bounds if it has one.
         public Bounds bounds
@@ -64,7 +63,6 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
     public struct ContactPoint
@@ -78,27 +76,20 @@ namespace UnityEngine
         public ContactPoint[] contacts;
         public Vector3 relativeVelocity;
         public Collider collider;
-        public Rigidbody rigidbody;
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
         public Vector3 velocity, angularVelocity, centerOfMass;
         public float mass = 1;
         public float maxAngularVelocity = 7;
         public RigidbodyInterpolation interpolation;
         internal Vector3 force, torque;
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
 
         public void WakeUp() { }
-        public void AddForce(Vector3 f) { force += f; }
         public void AddForceAtPosition(Vector3 f, Vector3 position) { AddForceAtPosition(f, position, ForceMode.Force); }
         public void AddForceAtPosition(Vector3 f, Vector3 position, ForceMode mode)
         {
@@ -211,7 +202,7 @@ namespace UnityEngine
         {
             return Host.objects.ToArray().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>());
         }
-        static Collider[] Colliders() { return Live<Collider>().Where(c => c.enabled).ToArray(); }
+        static Collider[] Colliders() { return Live<Collider>().ToArray(); }
 
         internal static void Step()
         {
@@ -245,22 +236,21 @@ namespace UnityEngine
                     {
                         Vector3 va = ra == null ? Vector3.zero : ra.velocity, vb = rb == null ? Vector3.zero : rb.velocity;
                         Vector3 p = bs[i].ClosestPoint(bs[j].center);
-                        messages.Add(() => Send(a, ra, "OnCollisionEnter", Contact(a, b, rb, p, vb - va)));
-                        messages.Add(() => Send(b, rb, "OnCollisionEnter", Contact(b, a, ra, p, va - vb)));
+                        messages.Add(() => Send(a, ra, "OnCollisionEnter", Contact(a, b, p, vb - va)));
+                        messages.Add(() => Send(b, rb, "OnCollisionEnter", Contact(b, a, p, va - vb)));
                     }
                 }
             touching = now;
             foreach (Action m in messages) m();
         }
 
-        static Collision Contact(Collider self, Collider other, Rigidbody other_body, Vector3 p, Vector3 rel)
+        static Collision Contact(Collider self, Collider other, Vector3 p, Vector3 rel)
         {
             return new Collision
             {
                 contacts = new[] { new ContactPoint { thisCollider = self, otherCollider = other, point = p } },
                 relativeVelocity = rel,
-                collider = other,
-                rigidbody = other_body
+                collider = other
             };
         }
 

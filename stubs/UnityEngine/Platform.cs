@@ -51,7 +51,6 @@ namespace UnityEngine
         public static void Release(string key) { if (held.Remove(key)) up.Add(key); }
         public static void SetAxis(string axis, float value) { axes[axis] = value; }
 
-        public static bool GetKey(string key) { return held.Contains(key); }
         public static bool GetKey(KeyCode key) { return held.Contains(Name(key)); }
         public static bool GetKeyDown(string key) { return down.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(Name(key)); }
@@ -59,7 +58,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return up.Contains(Name(key)); }
         public static bool GetMouseButton(int b) { return held.Contains("mouse " + b); }
         public static bool GetMouseButtonDown(int b) { return down.Contains("mouse " + b); }
-        public static bool GetMouseButtonUp(int b) { return up.Contains("mouse " + b); }
         public static float GetAxis(string axis) { float v; return axes.TryGetValue(axis, out v) ? v : 0; }
         public static int touchCount { get { return touches.Length; } }
         public static Touch GetTouch(int i) { return touches[i]; }
@@ -73,7 +71,7 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { English, Russian, German, French, Spanish, Unknown }
+    public enum SystemLanguage { English, Russian }
 
     public static class Application
     {
@@ -120,7 +118,6 @@ namespace UnityEngine
             string v;
             return Read().TryGetValue(key, out v) ? float.Parse(v, CultureInfo.InvariantCulture) : 0;
         }
-        public static int GetInt(string key) { return (int)GetFloat(key); }
     }
 
     public static class Debug
