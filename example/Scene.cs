@@ -332,7 +332,7 @@ public static class Scene
         Add<click_tester>(cg);
         Add<Image>(Ui("obj_img", cg.transform));
         Label("build", cg.transform, 1);
-        Label("destroy", cg.transform, 2);
+        Add<helper>(Label("destroy", cg.transform, 2));
         Label("rotate", cg.transform, 7);
         Label("save", cg.transform, 4);
         Label("load", cg.transform, 5);

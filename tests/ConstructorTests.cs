@@ -75,7 +75,7 @@ public class ConstructorTests
             // A joint picks its part.
             g.Do("click root/block/joint#1");
             Assert.Equal(Color.red, g.Get<Renderer>("root/block").material.color);
-            g.Do("send orbit_cam/camera destr");
+            g.Do("send GUI/constructor/destroy ToDestroy");
             Assert.Equal(Color.white, g.Get<Renderer>("root/block").material.color);
             Assert.Equal("constructor", g.state);
             g.Do("send orbit_cam/camera destr", "click root/block", "send orbit_cam/camera Create");
