@@ -43,6 +43,20 @@ public sealed class Game : IDisposable
 
     public void Constructor() { Do("send orbit_cam/camera Help_q_No"); }
 
+    // From the constructor: "PART JOINT" builds, anything else is a typed event.
+    public static Game Built(params string[] steps)
+    {
+        var g = new Game();
+        g.Constructor();
+        foreach (string s in steps)
+        {
+            string[] p = s.Split(' ');
+            if (char.IsDigit(s[0])) g.Build(int.Parse(p[0]), p[1]);
+            else g.Do(s);
+        }
+        return g;
+    }
+
     public void Dispose()
     {
         Host.output = Console.WriteLine;

@@ -8,14 +8,7 @@ public class GoblinTests
     // A started game whose spawner sends nobody, so goblins are placed by hand.
     static Game Quiet(params string[] builds)
     {
-        var g = new Game();
-        g.Constructor();
-        foreach (string b in builds)
-        {
-            string[] p = b.Split(' ');
-            if (char.IsDigit(b[0])) g.Build(int.Parse(p[0]), p[1]);
-            else g.Do(b);
-        }
+        Game g = Game.Built(builds);
         g.Get<EnemySpawn>("Respawn").enemys_max = -1000;
         g["Respawn"].AddComponent<Deaths>();
         g.Do("key space");

@@ -28,13 +28,7 @@ public class PartTests
 
     static Game Started(params string[] builds)
     {
-        var g = new Game();
-        g.Constructor();
-        foreach (string b in builds)
-        {
-            string[] p = b.Split(' ');
-            g.Build(int.Parse(p[0]), p[1]);
-        }
+        Game g = Game.Built(builds);
         g.Do("key space");
         return g;
     }
