@@ -62,9 +62,9 @@ public static class Runner
         Host.Frame();
     }
 
-    static Touch Finger(int id, Vector2 pos, Vector2 delta, TouchPhase phase)
+    static Touch Finger(Vector2 pos, Vector2 delta, TouchPhase phase)
     {
-        return new Touch { fingerId = id, position = pos, deltaPosition = delta, phase = phase };
+        return new Touch { position = pos, deltaPosition = delta, phase = phase };
     }
 
     public static void Do(string line)
@@ -95,9 +95,9 @@ public static class Runner
                 }
                 else
                 {
-                    Touches(Finger(0, p, Vector2.zero, TouchPhase.Began));
-                    Touches(Finger(0, p, Vector2.zero, TouchPhase.Stationary));
-                    Touches(Finger(0, p, Vector2.zero, TouchPhase.Ended));
+                    Touches(Finger(p, Vector2.zero, TouchPhase.Began));
+                    Touches(Finger(p, Vector2.zero, TouchPhase.Stationary));
+                    Touches(Finger(p, Vector2.zero, TouchPhase.Ended));
                     Touches();
                 }
                 break;
@@ -129,9 +129,9 @@ public static class Runner
                 }
                 else
                 {
-                    Touches(Finger(0, at, Vector2.zero, TouchPhase.Began));
-                    Touches(Finger(0, at + d, d, TouchPhase.Moved));
-                    Touches(Finger(0, at + d, Vector2.zero, TouchPhase.Ended));
+                    Touches(Finger(at, Vector2.zero, TouchPhase.Began));
+                    Touches(Finger(at + d, d, TouchPhase.Moved));
+                    Touches(Finger(at + d, Vector2.zero, TouchPhase.Ended));
                     Touches();
                 }
                 break;
@@ -150,7 +150,7 @@ public static class Runner
                     {
                         Vector2 s = new Vector2(20 + 2 * (n > 0 ? k : frames - k), 0);
                         TouchPhase ph = k == 0 ? TouchPhase.Began : TouchPhase.Moved;
-                        Touches(Finger(0, c - s, Vector2.zero, ph), Finger(1, c + s, Vector2.zero, ph));
+                        Touches(Finger(c - s, Vector2.zero, ph), Finger(c + s, Vector2.zero, ph));
                     }
                     Touches();
                 }

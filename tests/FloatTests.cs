@@ -121,8 +121,10 @@ public class FloatTests
     {
         using (var g = new Game())
         {
-            GameObject[] fx = new[] { "dust", "molnia_dead", "boom", "blood_fontain", "inst_effect" }
-                .Select(n => (GameObject)Object.Instantiate(Prefab(g, n), Vector3.zero, Quaternion.identity)).ToArray();
+            EnemySpawn spawner = g.Get<EnemySpawn>("Respawn");
+            Goblin gb = spawner.enemys[0].GetComponent<Goblin>();
+            GameObject[] fx = new[] { g.cons.objs[0].GetComponent<obj_tupe>().dust, gb.molnia_dead, g.Get<unwat_bomb>("mine").sound, gb.blood_fontain, spawner.inst_effect }
+                .Select(p => (GameObject)Object.Instantiate(p, Vector3.zero, Quaternion.identity)).ToArray();
             Quaternion spin = fx[4].transform.rotation;
             g.Do("wait 0.5");
             Assert.NotEqual(spin, fx[4].transform.rotation);
@@ -135,20 +137,6 @@ public class FloatTests
             Assert.True(fx[0] == null);
             Assert.Null(fx[3].GetComponent<sounds>());
             Assert.Null(fx[3].GetComponent<AudioSource>());
-        }
-    }
-
-    static GameObject Prefab(Game g, string name)
-    {
-        EnemySpawn s = g.Get<EnemySpawn>("Respawn");
-        Goblin gb = s.enemys[0].GetComponent<Goblin>();
-        switch (name)
-        {
-            case "dust": return g.cons.objs[0].GetComponent<obj_tupe>().dust;
-            case "molnia_dead": return gb.molnia_dead;
-            case "blood_fontain": return gb.blood_fontain;
-            case "inst_effect": return s.inst_effect;
-            default: return g.Get<unwat_bomb>("mine").sound;
         }
     }
 }

@@ -28,7 +28,6 @@ public sealed class Game : IDisposable
     public constructor cons { get { return Get<constructor>("orbit_cam/camera"); } }
     public string state { get { return Field<string>(cons, "state"); } }
     public GameObject preview { get { return Field<GameObject>(cons, "temp_obj"); } }
-    public bool Logged(string line) { return log.Contains(line); }
 
     public static T Field<T>(object o, string name)
     {

@@ -20,7 +20,6 @@ namespace UnityEngine
         static bool Dead(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
         public static bool operator ==(Object a, Object b) { return Dead(a) ? Dead(b) : !Dead(b) && ReferenceEquals(a, b); }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !Dead(o); }
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -39,14 +38,13 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; internal set; }
 
+        // new GameObject(name, typeof(RectTransform)) makes a UI object.
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
             transform = types.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
             Attach(transform);
             Host.objects.Add(this);
-            foreach (Type t in types)
-                if (t != typeof(RectTransform)) AddComponent(t);
         }
 
         internal void Attach(Component c) { c.gameObject = this; components.Add(c); }
@@ -138,7 +136,6 @@ namespace UnityEngine
 
         // Called on a copy made by Instantiate, after its fields were copied.
         internal virtual void Copied() { }
-        internal virtual void Destroyed() { }
     }
 
     public class Behaviour : Component
@@ -160,7 +157,6 @@ namespace UnityEngine
         internal float wake_time;
         internal int wake_frame;
         internal bool end_of_frame, done;
-        internal Coroutine waiting_for;
     }
 
     public class MonoBehaviour : Behaviour
@@ -252,8 +248,7 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers) { Rotate(eulers.x, eulers.y, eulers.z, Space.Self); }
         public void Rotate(float x, float y, float z, Space space)
         {
-            if (space == Space.Self) localRotation = localRotation * Quaternion.Euler(x, y, z);
-            else rotation = Quaternion.Euler(x, y, z) * rotation;
+            localRotation = localRotation * Quaternion.Euler(x, y, z);
         }
         public void LookAt(Vector3 point) { rotation = Quaternion.LookRotation(point - position); }
     }

@@ -104,7 +104,7 @@ namespace UnityEngine
                     if (o.destroyed) continue;
                     Component c = o as Component;
                     if (o is GameObject) { ((GameObject)o).transform.Detach(); MarkDestroyed((GameObject)o); }
-                    else if (c != null) { c.gameObject.components.Remove(c); c.destroyed = true; c.Destroyed(); }
+                    else if (c != null) { c.gameObject.components.Remove(c); c.destroyed = true; }
                     else o.destroyed = true;
                 }
             }
@@ -115,7 +115,7 @@ namespace UnityEngine
             foreach (Transform t in go.transform.children.ToArray()) MarkDestroyed(t.gameObject);
             go.destroyed = true;
             objects.Remove(go);
-            foreach (Component c in go.components) { c.destroyed = true; c.Destroyed(); }
+            foreach (Component c in go.components) c.destroyed = true;
         }
 
         // Awake for every behaviour of an active hierarchy that has not had it yet.
@@ -214,8 +214,6 @@ namespace UnityEngine
         static void Step(Coroutine c)
         {
             if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; return; }
-            if (c.waiting_for != null && !c.waiting_for.done) { c.wake_frame = frame + 1; return; }
-            c.waiting_for = null;
             bool more;
             try { more = c.routine.MoveNext(); }
             catch (Exception e) { Error(c.owner, "coroutine", e); more = false; }
@@ -225,8 +223,6 @@ namespace UnityEngine
             c.wake_time = 0;
             if (y is WaitForSeconds) c.wake_time = Time.time + ((WaitForSeconds)y).seconds;
             else if (y is WaitForEndOfFrame) c.end_of_frame = true;
-            else if (y is Coroutine) c.waiting_for = (Coroutine)y;
-            else if (y is IEnumerator) c.waiting_for = Start(c.owner, (IEnumerator)y);
         }
 
         // ---- Instantiate
@@ -234,10 +230,8 @@ namespace UnityEngine
 
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
-            GameObject src = original is Component ? ((Component)original).gameObject : original as GameObject;
-            if (src == null) throw new ArgumentException("Instantiate: unsupported " + original);
+            GameObject src = (GameObject)original;
             var map = new Dictionary<Object, Object>();
-            bool was = cloning;
             cloning = true;
             GameObject copy;
             try
@@ -247,13 +241,13 @@ namespace UnityEngine
                     if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
                 foreach (Object o in map.Values) if (o is Component) ((Component)o).Copied();
             }
-            finally { cloning = was; }
+            finally { cloning = false; }
             copy.name = src.name + "(Clone)";
             copy.transform.localPosition = position ?? src.transform.position;
             copy.transform.localRotation = rotation ?? src.transform.rotation;
             copy.transform.localScale = src.transform.lossyScale;
             if (copy.activeInHierarchy) Awaken(copy);
-            return map[original];
+            return copy;
         }
 
         static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)

@@ -121,7 +121,6 @@ namespace UnityEngine
     public struct JointMotor
     {
         public float targetVelocity, force;
-        public bool freeSpin;
     }
 
     public struct JointLimits
@@ -138,31 +137,25 @@ namespace UnityEngine
         public JointMotor motor;
         public JointLimits limits;
         public bool useLimits, useMotor;
-        public float angle;
+        float angle;
         bool placed;
         Vector3 rel_pos;
         Quaternion rel_rot;
 
         internal void Drive(float dt)
         {
-            if (connectedBody != null)
+            if (connectedBody == null) return;
+            Transform c = connectedBody.transform;
+            if (!placed)
             {
-                Transform c = connectedBody.transform;
-                if (!placed)
-                {
-                    placed = true;
-                    rel_pos = c.InverseTransformPoint(transform.position);
-                    rel_rot = Quaternion.Inverse(c.rotation) * transform.rotation;
-                }
+                placed = true;
+                rel_pos = c.InverseTransformPoint(transform.position);
+                rel_rot = Quaternion.Inverse(c.rotation) * transform.rotation;
             }
             if (useMotor) angle += motor.targetVelocity * dt;
             if (useLimits) angle = Mathf.Clamp(angle, limits.min, limits.max);
-            if (placed && connectedBody != null)
-            {
-                transform.position = connectedBody.transform.TransformPoint(rel_pos);
-                transform.rotation = connectedBody.transform.rotation * rel_rot * Quaternion.AngleAxis(angle, axis);
-            }
-            else if (useMotor) transform.rotation = transform.rotation * Quaternion.AngleAxis(motor.targetVelocity * dt, axis);
+            transform.position = c.TransformPoint(rel_pos);
+            transform.rotation = c.rotation * rel_rot * Quaternion.AngleAxis(angle, axis);
         }
     }
 

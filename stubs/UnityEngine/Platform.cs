@@ -18,13 +18,12 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
-    public enum KeyCode { None, Space, UpArrow, DownArrow, LeftArrow, RightArrow, Return, Escape }
+    public enum KeyCode { None, Space }
 
     // The host sets what is held; Down and Up are seen for one frame.
     public static class Input
@@ -35,17 +34,7 @@ namespace UnityEngine
         static HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
         static Dictionary<string, float> axes = new Dictionary<string, float>();
 
-        static string Name(KeyCode k)
-        {
-            switch (k)
-            {
-                case KeyCode.UpArrow: return "up";
-                case KeyCode.DownArrow: return "down";
-                case KeyCode.LeftArrow: return "left";
-                case KeyCode.RightArrow: return "right";
-                default: return k.ToString().ToLowerInvariant();
-            }
-        }
+        static string Name(KeyCode k) { return k.ToString().ToLowerInvariant(); }
 
         public static void Press(string key) { if (held.Add(key)) down.Add(key); }
         public static void Release(string key) { if (held.Remove(key)) up.Add(key); }
@@ -55,7 +44,6 @@ namespace UnityEngine
         public static bool GetKeyDown(string key) { return down.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(Name(key)); }
         public static bool GetKeyUp(string key) { return up.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(Name(key)); }
         public static bool GetMouseButton(int b) { return held.Contains("mouse " + b); }
         public static bool GetMouseButtonDown(int b) { return down.Contains("mouse " + b); }
         public static float GetAxis(string axis) { float v; return axes.TryGetValue(axis, out v) ? v : 0; }
