@@ -135,7 +135,7 @@ public class Buoyancy : MonoBehaviour {
 
                         Vector3 point = transform.InverseTransformPoint(new Vector3(_x, _y, _z));
 
-                        if (PointIsInsideMeshCollider(collider, point))
+                        if (PointIsInsideMeshCollider(collider, new Vector3(_x, _y, _z)))
                         {
                             points.Add(point);
                         }
@@ -146,7 +146,7 @@ public class Buoyancy : MonoBehaviour {
             // Falling back to the bounds centre keeps the list non-empty, so the later per-voxel
             // division has a divisor of at least 1.
             if (points.Count == 0)
-                points.Add(bounds.center);
+                points.Add(transform.InverseTransformPoint(bounds.center));
 
             //return convexState
             collider.convex = storedConvexState;
@@ -312,11 +312,11 @@ public class Buoyancy : MonoBehaviour {
                                     emiter.emit = true; else
                                     emiter.emit = false;
                             }
-                        } else
+                        } else if (emiter != null)
                         {
                             emiter.emit = false;
                         }
-                    } else
+                    } else if (emiter != null)
                     {
                         emiter.emit = false;
                     }

@@ -35,6 +35,8 @@ public class creator_tester : MonoBehaviour {
 	        old_rot = transform.rotation;
 	        print("newpos");
 	        collided = false;
+	        waiting = false;
+	        StopCoroutine("Wait");
 	        StartCoroutine("Wait");
 	    }
 	    if (waiting)

@@ -77,7 +77,7 @@ public class electro : MonoBehaviour {
 
             // Steps toward a point 1.5 units above the target until within 0.5; each step is a
             // randomly bent direction of length between arcLength*arcVariation and arcLength (2 to
-            // 4 with the defaults).
+            // 4 with the defaults), and a step long enough to reach the point ends on it.
             while (Vector3.Distance(target.transform.position+Vector3.up*1.5f,pos)>0.5f)
             {
                 LR.SetVertexCount(i+1);
@@ -85,6 +85,8 @@ public class electro : MonoBehaviour {
                 fwd.Normalize();
                 fwd = Randomize(fwd, inaccuracy);
                 fwd *= Random.Range(arcLength * arcVariation, arcLength);
+                if (fwd.magnitude >= Vector3.Distance(target.transform.position + Vector3.up * 1.5f, pos))
+                    fwd = target.transform.position + Vector3.up * 1.5f - pos;
                 fwd += pos;
                 LR.SetPosition(i, fwd);
                 pos = fwd;

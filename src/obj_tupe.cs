@@ -78,7 +78,7 @@ public class obj_tupe : MonoBehaviour
 
 								}
 								print ("End Colliders");
-								rb = ch.AddComponent<Rigidbody> ();
+								Rigidbody rb = ch.AddComponent<Rigidbody> ();
 								// Kinematic for 0.1 s so NewParent receivers can rebuild joints
 								// before physics moves the piece.
 								rb.isKinematic = true;

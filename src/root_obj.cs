@@ -43,9 +43,9 @@ public class root_obj : MonoBehaviour
                             						contact.otherCollider.gameObject.SendMessage ("DeadLite", SendMessageOptions.DontRequireReceiver);
 												}
                     				}
-                    				// This block and the next both match medweapon, so one contact
-                    				// can send two messages.
-                    				if (contact.thisCollider.gameObject.GetComponent<obj_tupe> ().tupe == el_tupe.medweapon) {
+                    				// Slow medweapon contacts are judged here, faster ones by the next
+                    				// block, so one contact sends one message.
+                    				if (contact.thisCollider.gameObject.GetComponent<obj_tupe> ().tupe == el_tupe.medweapon && other.relativeVelocity.magnitude < 2f) {
                         				if (body.angularVelocity.magnitude < 3f) {
                             					if (other.relativeVelocity.magnitude < 2f) {
                                 					contact.otherCollider.gameObject.SendMessage ("DeadLite", SendMessageOptions.DontRequireReceiver);
@@ -54,7 +54,7 @@ public class root_obj : MonoBehaviour
                             					contact.otherCollider.gameObject.SendMessage ("DeadOnParts", SendMessageOptions.DontRequireReceiver);
 										}
                     				}
-                    				if (contact.thisCollider.gameObject.GetComponent<obj_tupe> ().tupe == el_tupe.medweapon) {
+                    				else if (contact.thisCollider.gameObject.GetComponent<obj_tupe> ().tupe == el_tupe.medweapon) {
                         				if (body.angularVelocity.magnitude < 3f) {
                             					if (body.velocity.magnitude < 2f) {
                                 					contact.otherCollider.gameObject.SendMessage ("DeadLite", SendMessageOptions.DontRequireReceiver);

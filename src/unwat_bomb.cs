@@ -13,8 +13,7 @@ public class unwat_bomb : MonoBehaviour
 		}
 	
 		/// <summary>
-		/// Explodes on the first contact with a rigidbody, for 20 damage; after Destroy the loop
-		/// can still repeat for later contacts in this event.
+		/// Explodes on the first contact with a rigidbody, for 20 damage, once per event.
 		/// </summary>
 		void OnCollisionEnter (Collision other)
 		{
@@ -25,6 +24,7 @@ public class unwat_bomb : MonoBehaviour
 								con.otherCollider.SendMessage ("Damage", 20, SendMessageOptions.DontRequireReceiver);
 								con.otherCollider.attachedRigidbody.AddExplosionForce (force, transform.position, radius);
 								Destroy (gameObject);
+								break;
 						}
 				}
 		}

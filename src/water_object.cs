@@ -26,6 +26,7 @@ public class water_object : MonoBehaviour
 		void NewParent ()
 		{
 				t = transform;
+				tr_prev_vel = t.position;
 				root_body = transform.root.GetComponent<Rigidbody> ();		
 		}
 
@@ -33,10 +34,9 @@ public class water_object : MonoBehaviour
 		{
 				if (root_body != null) {
 
-						// Velocity from position minus the stored point, which is offset by up/0.5
-						// from the last position.
+						// Velocity from position minus the last position.
 						tr_vel = (t.position - tr_prev_vel) / Time.deltaTime;
-						tr_prev_vel = t.position + transform.up / 0.5f;
+						tr_prev_vel = t.position;
 						action_point = t.position;
 			                
 						// Lift is 0 at water_level+height and 1 at water_level; e.g. height 0.5

@@ -41,8 +41,11 @@ public class ConstructorTests
             Assert.Equal(Color.red, g.preview.GetComponent<Renderer>().material.color);
             g.Do("send orbit_cam/camera Create", "wait 0.02");
             Assert.Equal(2, g["root"].transform.Cast<Transform>().Count(t => t.name == "block"));
-            for (int i = 0; i < 8; i++) g.Do("send orbit_cam/camera rotate_ten");
-            g.Do("wait 0.2");
+            // Turned every frame for longer than the settle delay, it stays red.
+            for (int i = 0; i < 7; i++) g.Do("send orbit_cam/camera rotate_ten");
+            Assert.Equal(Color.red, g.preview.GetComponent<Renderer>().material.color);
+            Assert.False(Game.Field<bool>(g.cons, "can_create"));
+            g.Do("send orbit_cam/camera rotate_ten", "wait 0.2");
             Assert.Equal(new Color(0, 1, 0, 0.5f), g.preview.GetComponent<Renderer>().material.color);
         }
     }

@@ -31,11 +31,12 @@ public class FloatTests
         {
             g.Constructor();
             g.Do("drag 0 30");
-            g.Build(10, "root/joint#5");
-            g.Do("key space");
+            g.Build(10, "root/joint#0");
             Rigidbody root = g.Get<Rigidbody>("root");
-            g.Do("wait 0.2");
-            Assert.True(root.velocity.y > 0);
+            root.transform.position = new Vector3(0, -2, 0);
+            g.Do("key space", "wait 0.2");
+            // 1 unit under the water: lift 3 g on a body of mass 10, 10 steps, barely damped.
+            Assert.InRange(root.velocity.y, 0.5f, 0.59f);
             root.velocity = new Vector3(500, -500, 50);
             g.Do("wait 0.02");
             Assert.Equal(100, root.velocity.x, 2);
@@ -90,6 +91,38 @@ public class FloatTests
             g.Do("wait 0.2");
             Assert.True(a == null);
             Assert.NotNull(g["root"]);
+        }
+    }
+
+    [Fact]
+    public void A_float_without_a_splash_emitter_or_with_a_scaled_concave_collider_keeps_its_voxels()
+    {
+        using (var g = new Game())
+        {
+            g.Constructor();
+            g.Build(9, "root/joint#0");
+            GameObject f = g["root/float"];
+            Object.Destroy(g.Get<ParticleEmitter>("root/float/patrs"));
+            f.transform.localScale = Vector3.one * 0.4f;
+            f.AddComponent<MeshCollider>();
+            f.GetComponent<Buoyancy>().isConcave = true;
+            g["root"].transform.position = new Vector3(0, -3, 0);
+            g.Do("wait 0.02", "key space", "wait 0.1");
+            Assert.Equal(8, Game.Field<List<Vector3>>(f.GetComponent<Buoyancy>(), "voxels").Count);
+            Assert.True(g.Get<Rigidbody>("root").velocity.y > 0);
+        }
+    }
+
+    [Fact]
+    public void Hits_past_zero_still_free_every_piece()
+    {
+        using (var g = Game.Built("9 root/joint#0", "0 root/float/joint#0", "key space"))
+        {
+            GameObject a = g["root/float"], patrs = g["root/float/patrs"];
+            a.SendMessage("Damage", 3);
+            a.SendMessage("Damage", 1);
+            g.Do("wait 0.1");
+            Assert.False(patrs.GetComponent<Rigidbody>().isKinematic);
         }
     }
 

@@ -181,6 +181,24 @@ public class GoblinTests
     }
 
     [Fact]
+    public void One_contact_event_explodes_a_mine_once_and_kills_once()
+    {
+        using (var g = Quiet("0 root/joint#0", "15 root/joint#1"))
+        {
+            Collider block = g.Get<Collider>("root/block");
+            g["mine"].SendMessage("OnCollisionEnter", new Collision { contacts = new[] { new ContactPoint { otherCollider = block }, new ContactPoint { otherCollider = block } } });
+            Assert.Equal(1, Host.objects.Count(o => o.name == "splash(Clone)"));
+            Assert.Equal(3 - 20, block.GetComponent<obj_tupe>().energy);
+            // The blade moving at 5 with a goblin alongside: a soft hit, one death.
+            GameObject goblin = new GameObject("goblin");
+            Probe probe = goblin.AddComponent<Probe>();
+            g.Get<Rigidbody>("root").velocity = new Vector3(-5, 0, 0);
+            g["root"].SendMessage("OnCollisionEnter", new Collision { contacts = new[] { new ContactPoint { thisCollider = g.Get<Collider>("root/blade"), otherCollider = goblin.AddComponent<Collider>() } } });
+            Assert.Equal(new[] { "DeadLite" }, probe.got);
+        }
+    }
+
+    [Fact]
     public void The_gun_shoots_an_ice_bullet_at_a_goblin_ahead()
     {
         using (var g = Quiet("11 root/joint#0"))
@@ -231,7 +249,8 @@ public class GoblinTests
                 most = System.Math.Max(most, arc.positionCount);
             }
             Assert.True(gb == null && Has("molnia_dead"));
-            Assert.True(most > 2);
+            // The arc's last step lands on the goblin, so it takes a few vertices.
+            Assert.InRange(most, 3, 20);
             Assert.Equal(1, arc.positionCount);
         }
     }

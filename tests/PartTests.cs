@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Records the control messages that reach its object.
+// Records the control and death messages that reach its object.
 public class Probe : MonoBehaviour
 {
     public List<string> got = new List<string>();
@@ -19,6 +19,9 @@ public class Probe : MonoBehaviour
     void going_back(bool b) { got.Add("going_back " + b); }
     void go_left(bool b) { got.Add("go_left " + b); }
     void go_right(bool b) { got.Add("go_right " + b); }
+    void DeadLite() { got.Add("DeadLite"); }
+    void DeadOnHalfs() { got.Add("DeadOnHalfs"); }
+    void DeadOnParts() { got.Add("DeadOnParts"); }
 }
 
 // Jobs 13 to 19, 23 and 28: the vehicle's parts in play.

@@ -154,6 +154,7 @@ namespace UnityEngine
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
+        internal string method;
         internal float wake_time;
         internal int wake_frame;
         internal bool end_of_frame, done;
@@ -169,7 +170,13 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string method)
         {
             MethodInfo m = Host.FindMethod(GetType(), method, 0);
-            return m == null ? null : Host.Start(this, (IEnumerator)m.Invoke(this, null));
+            Coroutine c = m == null ? null : Host.Start(this, (IEnumerator)m.Invoke(this, null));
+            if (c != null) c.method = method;
+            return c;
+        }
+        public void StopCoroutine(string method)
+        {
+            foreach (Coroutine c in Host.coroutines) if (c.owner == this && c.method == method) c.done = true;
         }
     }
 
