@@ -873,7 +873,7 @@ Changeobj (0);
     //       ---|---------------------------    функции для сохранения и загрузки обьектов  ---------------------------------|---
     public void Remove (string t){          // метод удаления сейва и его фото
         File.Delete(Application.persistentDataPath + "/saves/" + t + ".gn");
-        File.Delete(Application.persistentDataPath + "/saves/" + Path.GetFileNameWithoutExtension(t) + ".jpg");
+        File.Delete(Application.persistentDataPath + "/saves/" + t + ".jpg");
 
     }
 
@@ -924,6 +924,7 @@ Changeobj (0);
 		tex.Apply ();
 
 		byte[] byt = tex.EncodeToJPG (60);
+		Destroy (tex);
 		File.WriteAllBytes (Application.persistentDataPath+ "/saves/" + car_name + ".jpg", byt);
 		root_gui.gameObject.SetActive (true);
 		SaveCar ();
@@ -1118,6 +1119,7 @@ Changeobj (0);
 		} else {
 			state = "mes";
 			mes.gameObject.SetActive (true);
+			yield break;
 		}
 		all_transforms = null;
 		recenter_button.SetActive(true);
