@@ -97,10 +97,8 @@ public class FloatTests
     [Fact]
     public void A_float_without_a_splash_emitter_or_with_a_scaled_concave_collider_keeps_its_voxels()
     {
-        using (var g = new Game())
+        using (var g = Game.Built("9 root/joint#0"))
         {
-            g.Constructor();
-            g.Build(9, "root/joint#0");
             GameObject f = g["root/float"];
             Object.Destroy(g.Get<ParticleEmitter>("root/float/patrs"));
             f.transform.localScale = Vector3.one * 0.4f;
