@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 5, 6, 10 and 11: building, removing, recentring and the orbit camera.
+// Building, removing, recentring and the orbit camera.
 public class ConstructorTests
 {
     [Theory]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 19, 23 and 28: floating, part damage and effects.
+// Floating, part damage and effects.
 public class FloatTests
 {
     [Fact]

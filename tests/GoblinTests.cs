@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 20 to 22 and 24 to 27: goblins and weapons.
+// Goblins and weapons.
 public class GoblinTests
 {
     // A started game whose spawner sends nobody, so goblins are placed by hand.

@@ -24,7 +24,7 @@ public class Probe : MonoBehaviour
     void DeadOnParts() { got.Add("DeadOnParts"); }
 }
 
-// Jobs 13 to 19, 23 and 28: the vehicle's parts in play.
+// The vehicle's parts in play.
 public class PartTests
 {
     const string cam = "orbit_cam/camera";

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 7, 8, 9, 12, 29, 30 and the temp design of job 1.
+// Saving, loading and removing designs, the temp design, sharing, reloading and the site link.
 public class SaveTests
 {
     static string Save(Game g, string name)

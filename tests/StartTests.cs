@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1 to 4 and 31: the scene comes up, trial and licence, tutorial, choosing a part, editor aids.
+// The scene comes up, trial and licence, tutorial, choosing a part, editor aids.
 public class StartTests
 {
     [Fact]
