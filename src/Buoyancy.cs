@@ -26,7 +26,7 @@ public class Buoyancy : MonoBehaviour {
     //body to apply force
     private Rigidbody body;
     Vector3 vel;
-    Vector3 prev_vel;
+    Vector3 prev_pos;
     ParticleEmitter emiter;
     Transform water;
 
@@ -89,7 +89,7 @@ public class Buoyancy : MonoBehaviour {
         float archimedesForceMagnitude = WATER_DENSITY * Mathf.Abs(Physics.gravity.y) * volume;
         // Total lift is split evenly over the voxels. Example: 1000 * 9.81 * 0.02 = 196.2 N, so 8
         // voxels get 24.525 N each.
-        localArchimedesForce = new Vector3(0, archimedesForceMagnitude, 0) / (float) voxels.Count;
+        localArchimedesForce = new Vector3(0, archimedesForceMagnitude, 0) / voxels.Count;
     }
 
     /// <summary>
@@ -264,10 +264,10 @@ public class Buoyancy : MonoBehaviour {
         {
             //clear previous frame data for debug output only
             forces.Clear();
-            // prev_vel holds the previous position, not a velocity. This speed only drives the
-            // splash emitter, and on the first step it is measured from the origin.
-            vel = (transform.position - prev_vel) / Time.deltaTime;
-            prev_vel = transform.position;
+            // This speed only drives the splash emitter, and on the first step it is measured
+            // from the origin.
+            vel = (transform.position - prev_pos) / Time.deltaTime;
+            prev_pos = transform.position;
             //starting calculating
             foreach (var voxel in voxels)
             {

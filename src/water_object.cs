@@ -14,7 +14,7 @@ public class water_object : MonoBehaviour
 		Vector3 up_lift;
 		Rigidbody root_body;
 		Vector3 tr_vel;
-		Vector3 tr_prev_vel;
+		Vector3 tr_prev_pos;
 		Transform t;
 
 		void Awake ()
@@ -26,7 +26,7 @@ public class water_object : MonoBehaviour
 		void NewParent ()
 		{
 				t = transform;
-				tr_prev_vel = t.position;
+				tr_prev_pos = t.position;
 				root_body = transform.root.GetComponent<Rigidbody> ();		
 		}
 
@@ -35,8 +35,8 @@ public class water_object : MonoBehaviour
 				if (root_body != null) {
 
 						// Velocity from position minus the last position.
-						tr_vel = (t.position - tr_prev_vel) / Time.deltaTime;
-						tr_prev_vel = t.position;
+						tr_vel = (t.position - tr_prev_pos) / Time.deltaTime;
+						tr_prev_pos = t.position;
 						action_point = t.position;
 			                
 						// Lift is 0 at water_level+height and 1 at water_level; e.g. height 0.5
