@@ -645,7 +645,7 @@ Changeobj (0);
 			temp_obj = Instantiate<GameObject>(button_example);
 			temp_obj.transform.SetParent (buttons_area);
 
-			temp_obj.GetComponent<RectTransform> ().localScale = new Vector3 (1, 1, 1);
+			temp_obj.GetComponent<RectTransform> ().localScale = Vector3.one;
 
 			temp_obj.transform.Find ("Image").GetComponent<Image> ().sprite = objs [i].GetComponent<menu_image> ().img;
             temp_obj.transform.Find("Text").GetComponent<Text>().text = local.units_names[objs[i].GetComponent<menu_image>().my_id];

@@ -37,8 +37,7 @@ public class root_obj : MonoBehaviour
             			if (contact.otherCollider.name == "goblin") {
                 				if (contact.thisCollider.name != "joint") {
  
-                    				// The cast to int compares against the first el_tupe value.
-                    				if ((int)contact.thisCollider.gameObject.GetComponent<obj_tupe> ().tupe == 0) {
+                    				if (contact.thisCollider.gameObject.GetComponent<obj_tupe> ().tupe == el_tupe.block) {
                         					if (other.relativeVelocity.magnitude > 3) {
                             						contact.otherCollider.gameObject.SendMessage ("DeadLite", SendMessageOptions.DontRequireReceiver);
 												}

@@ -64,17 +64,17 @@ public class rul : MonoBehaviour
 		{
 
 				// Exact equality, so any rotated forward vector keeps the default "left".
-				if (transform.forward == new Vector3(-1,0,0)) {
+				if (transform.forward == Vector3.left) {
 						invert = "left";
 				}
 		
-				if (transform.forward == new Vector3(1,0,0)) {
+				if (transform.forward == Vector3.right) {
 						invert = "right";
 				}
-				if (transform.forward == new Vector3(0,0,1)) {
+				if (transform.forward == Vector3.forward) {
 						invert = "fwd";
 				}
-				if (transform.forward == new Vector3(0,0,-1)) {
+				if (transform.forward == Vector3.back) {
 						invert = "back";
 				}
 				print (invert);
